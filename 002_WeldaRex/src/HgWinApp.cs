@@ -7,12 +7,12 @@ namespace WeldaRex
     public class HgWinApp
     {
         /// <summary>
-        /// Directory of this assembly, taken from its file URI and turned into a local path.
+        /// Directory of this assembly: its file URI turned into a local path, then its folder.
         /// </summary>
         public static string GetAppExeDir()
         {
             String codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
-            return new Uri(Path.GetDirectoryName(codeBase)).LocalPath;
+            return Path.GetDirectoryName(new Uri(codeBase).LocalPath);
         }
     }
 }

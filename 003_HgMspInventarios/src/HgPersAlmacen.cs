@@ -5,7 +5,6 @@ using HgComun.Bo;
 using System.Data.Common;
 using HgComun.Conversiones;
 using System.Data;
-using HgComun.Busquedas;
 using System.Linq.Expressions;
 
 namespace HgMspInventarios

@@ -3,7 +3,6 @@ using HgComun.Bo;
 using HgComun.Pers;
 using System.Data.Common;
 using System.Linq.Expressions;
-using HgComun.Busquedas;
 using System.Data;
 using HgComun.Conversiones;
 
