@@ -457,8 +457,9 @@ namespace HgMspInventarios
                                 docInv.Folio = rdr["FOLIO"].ToString();
                                 docInv.NaturalezaConcepto = rdr["NATURALEZA_CONCEPTO"].ToString();
                                 docInv.Fecha = HgDataToStr.StrToDateTime(rdr["FECHA"].ToString());
-                                docInv.AlmacenDestinoId = HgDataToStr.StrToInt(rdr["ALMACEN_DESTINO_ID"].ToString());
-                                docInv.CentroCostoId = HgDataToStr.StrToInt(rdr["CENTRO_COSTO_ID"].ToString());
+                                // Guardar stores a zero id as NULL, so NULL reads back as 0.
+                                docInv.AlmacenDestinoId = rdr["ALMACEN_DESTINO_ID"] == DBNull.Value ? 0 : HgDataToStr.StrToInt(rdr["ALMACEN_DESTINO_ID"].ToString());
+                                docInv.CentroCostoId = rdr["CENTRO_COSTO_ID"] == DBNull.Value ? 0 : HgDataToStr.StrToInt(rdr["CENTRO_COSTO_ID"].ToString());
                                 docInv.Cancelado = HgDataToStr.StrToBool(rdr["CANCELADO"].ToString());
                                 docInv.Aplicado = HgDataToStr.StrToBool(rdr["APLICADO"].ToString());
                                 docInv.Descripcion = rdr["DESCRIPCION"].ToString();
@@ -492,7 +493,7 @@ namespace HgMspInventarios
                                 PedimentoPendiente = HgDataToStr.StrToBool(rdr["PEDIMENTO_PEND"].ToString()),
                                 Rol = rdr["ROL"].ToString(),
                                 Fecha = HgDataToStr.StrToDateTime(rdr["FECHA"].ToString()),
-                                CentroCostoId = HgDataToStr.StrToInt(rdr["CENTRO_COSTO_ID"].ToString())
+                                CentroCostoId = rdr["CENTRO_COSTO_ID"] == DBNull.Value ? 0 : HgDataToStr.StrToInt(rdr["CENTRO_COSTO_ID"].ToString())
 
                            };
                            invd.ArtNombre = rdr["ART_NOMBRE"].ToString();
