@@ -24,7 +24,10 @@ namespace WeldaRex.Tests
         [Fact]
         public void CapturaAgregaAlArchivoDelUsuarioYRechazaArticuloYConteoInvalidos()
         {
-            string dir = DirApp();
+            string dir = HgWinApp.GetAppExeDir();
+            Assert.True(File.Exists(Path.Combine(dir, "WeldaRex.exe")));
+            Directory.CreateDirectory(Path.Combine(dir, "Data"));
+            File.Delete(Path.Combine(dir, "Data", "ANA.xml"));
             DateTime t = new DateTime(2026, 12, 1, 10, 30, 0);
             new DataSetConteoProxy(dir, "ANA").SetNewConteoPartida(Partida(101, "MAR-16", 4, t, "ANA"));
             // A second proxy loads the saved file and appends to it.
