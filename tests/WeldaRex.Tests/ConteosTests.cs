@@ -9,7 +9,7 @@ namespace WeldaRex.Tests
 {
     public class ConteosTests
     {
-        static string DirApp()
+        internal static string DirApp()
         {
             string dir = Path.Combine(Path.GetTempPath(), "weldarex-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "Data"));

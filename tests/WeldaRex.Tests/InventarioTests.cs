@@ -54,8 +54,7 @@ namespace WeldaRex.Tests
         [Fact]
         public void ConsolidaResolviendoPorClaveYReportaLasClavesNoEncontradas()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "weldarex-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "Data"));
+            string dir = ConteosTests.DirApp();
             new DataSetConteoProxy(dir, "ANA").SetNewConteoPartida(Conteo(103, "TOR-14", 10, "ANA"));
             // A row whose article was not chosen when captured (ArtId 0) is written as the files hold it.
             DataSetConteo sinId = new DataSetConteo();
