@@ -104,7 +104,7 @@ namespace WeldaRex.Tests
             }
         }
 
-        static Func<bool> Mensaje(List<string> vistos, Func<Form, Button> boton)
+        internal static Func<bool> Mensaje(List<string> vistos, Func<Form, Button> boton)
         {
             return () =>
             {

@@ -67,6 +67,7 @@ namespace WeldaRex.Tests
         {
             HgSesionesBd.Instancia.Inicializar();
             DialogResult resultado;
+            List<string> vistos = new List<string>();
             using (new Guion(
                 () =>
                 {
@@ -81,6 +82,15 @@ namespace WeldaRex.Tests
                     Assert.Null(HgPers.DbProvFact);
                     Assert.Equal(string.Empty, HgSesionesBd.Instancia.Usuario);
                     Assert.Throws<KeyNotFoundException>(() => HgSesionesBd.Instancia.GetBd("config"));
+                    Escribir(frm, "", "");
+                    frm.BeginInvoke((Action)(() => Guion.Invocar(frm, "button1_Click", null, EventArgs.Empty)));
+                    return true;
+                },
+                DialogosTests.Mensaje(vistos, f => Guion.Campo<Button[]>(f, "buttons")[0]),
+                () =>
+                {
+                    FrmLoginMsp frm = Guion.Abierta<FrmLoginMsp>();
+                    Assert.Contains("Debe indicar un nombre de usuario", Assert.Single(vistos));
                     Escribir(frm, "SINEMPRESA", "sin2026");
                     Pulsar(frm, "btnAceptar");
                     return true;

@@ -23,15 +23,17 @@ namespace WeldaRex.Forms
         /// </summary>
         public static DialogResult Ejecutar(IWin32Window ownerWindow,string caption, List<HgIArtClaveNombre> partidas,out int indexPartidaSeleccionada)
         {
-            FrmBuscarEnPartidas form = new FrmBuscarEnPartidas();
-            form.StartPosition = FormStartPosition.CenterParent;
-            form.FormBorderStyle = FormBorderStyle.FixedDialog;
-            form.Size = new System.Drawing.Size(600, 550);
-            form._partidas = partidas;
-            form.Text = caption;
-            DialogResult result = form.ShowDialog(ownerWindow);
-            indexPartidaSeleccionada = form._idPartidaSeleccionada;
-            return result;
+            using (FrmBuscarEnPartidas form = new FrmBuscarEnPartidas())
+            {
+                form.StartPosition = FormStartPosition.CenterParent;
+                form.FormBorderStyle = FormBorderStyle.FixedDialog;
+                form.Size = new System.Drawing.Size(600, 550);
+                form._partidas = partidas;
+                form.Text = caption;
+                DialogResult result = form.ShowDialog(ownerWindow);
+                indexPartidaSeleccionada = form._idPartidaSeleccionada;
+                return result;
+            }
         }
 
         public FrmBuscarEnPartidas()

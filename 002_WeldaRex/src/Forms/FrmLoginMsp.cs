@@ -22,8 +22,10 @@ namespace WeldaRex.Forms
         {
             // Static entry point, so callers never hold the form instance. The result is OK only
             // after a company session has been added; Cancel means no login was completed.
-            FrmLoginMsp frm = new FrmLoginMsp();
-            return frm.ShowDialog();
+            using (FrmLoginMsp frm = new FrmLoginMsp())
+            {
+                return frm.ShowDialog();
+            }
         }
 
         public FrmLoginMsp()
@@ -178,7 +180,7 @@ namespace WeldaRex.Forms
 
         private void button1_Click(object sender, EventArgs e)
         {
-            HacerLogin();
+            btnAceptar_Click(sender, e);
         }
     }
 }

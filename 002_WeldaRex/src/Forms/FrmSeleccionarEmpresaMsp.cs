@@ -20,10 +20,12 @@ namespace WeldaRex.Forms
         {
             HgPersUsuarioMsp pers = new HgPersUsuarioMsp(HgSesionesBd.Instancia.GetBd("config"));
             HgBoUsuarioMsp bousuario = pers.RecuperarPorNombre(usuarioMsp);
-            FrmSeleccionarEmpresaMsp frm = new FrmSeleccionarEmpresaMsp() { UsuarioMsp = bousuario };
-            if (frm.ShowDialog(ownerWindow) == DialogResult.OK)
+            using (FrmSeleccionarEmpresaMsp frm = new FrmSeleccionarEmpresaMsp() { UsuarioMsp = bousuario })
             {
-                return _empresaSeleccionada;
+                if (frm.ShowDialog(ownerWindow) == DialogResult.OK)
+                {
+                    return _empresaSeleccionada;
+                }
             }
             return null;
         }
