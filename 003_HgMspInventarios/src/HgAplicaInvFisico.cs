@@ -163,8 +163,8 @@ namespace HgMspInventarios
             //Guardando documentos.
             HgPersDocInv persDocInv = new HgPersDocInv(HgSesionesBd.Instancia.GetBd("empresa"));
 
-            // Order matters: both documents are saved, then the count is marked as applied against
-            // them, and only then are the documents applied to stock.
+            // Order matters: both documents are saved and applied to stock, and only then is the
+            // count marked as applied against them, so a failure leaves the count unapplied.
             try
             {
 
@@ -178,13 +178,6 @@ namespace HgMspInventarios
                     persDocInv.Guardar(doc_salida);
                 }
 
-                //Aplicando cambios a la BD.
-                HgPersInvFisico pfic = new HgPersInvFisico(HgSesionesBd.Instancia.GetBd("empresa"));
-                pfic.AplicaInvFisico(docInvFisico.Id, doc_entrada, doc_salida);
-                // The in-memory flag is set only after the database call succeeds; a later failure
-                // still propagates after cleanup.
-                docInvFisico.Aplicado = true;
-
                 //Aplicando los documentos de inventario creados por el proceso.
                 if (doc_entrada.Partidas.Count > 0)
                 {
@@ -196,6 +189,12 @@ namespace HgMspInventarios
                 {
                     persDocInv.AplicaDocto(doc_salida);
                 }
+
+                //Aplicando cambios a la BD.
+                HgPersInvFisico pfic = new HgPersInvFisico(HgSesionesBd.Instancia.GetBd("empresa"));
+                pfic.AplicaInvFisico(docInvFisico.Id, doc_entrada, doc_salida);
+                // The in-memory flag is set only after the database call succeeds.
+                docInvFisico.Aplicado = true;
             }
             catch
             {

@@ -169,9 +169,9 @@ namespace HgMspInventarios
             }
             finally
             {
-                // If CrearComandoTexto or ExecuteReader throws, rdrFolio is still null here and
-                // Close raises a NullReferenceException that hides the first error.
-                rdrFolio.Close();
+                // If CrearComandoTexto or ExecuteReader throws, rdrFolio is still null here.
+                if (rdrFolio != null)
+                    rdrFolio.Close();
             }
 
             // Actualiza el consecutivo del folio
@@ -296,9 +296,9 @@ namespace HgMspInventarios
                     if (docInv.Id == 0 || docInv.Id == -1)
                         docInv.Id = GetDoctoId(_connBd, trans);
 
-                    // Creation time is reset on every save, because the row is inserted again and
-                    // the previous value is not kept.
-                    docInv.FechaHoraCreacion = DateTime.Now;
+                    // The row is inserted again, so a document saved before keeps its creation time.
+                    if (docInv.FechaHoraCreacion == DateTime.MinValue)
+                        docInv.FechaHoraCreacion = DateTime.Now;
                     docInv.FechaHoraUltModif = DateTime.Now;
 
                     DbCommand cmmI = CrearComandoTexto(_connBd, cInsertDocInv, trans);
@@ -441,6 +441,9 @@ namespace HgMspInventarios
                     SetParametro(cmm, "@Id", pId);
 
                     DbDataReader rdr = cmm.ExecuteReader();
+                    // A.* and B.* share column names, and a name finds the header's column; the
+                    // lines' own columns are looked up from B's first column on.
+                    Func<string, object> det = nombre => { int i = rdr.GetOrdinal("DOCTO_IN_DET_ID"); while (rdr.GetName(i) != nombre) i++; return rdr[i]; };
                     // With no rows the method returns a new empty HgDocInv whose Id is not set,
                     // and it does not throw.
                     if (rdr.HasRows)
@@ -478,8 +481,8 @@ namespace HgMspInventarios
                             {
                                 Id = HgDataToStr.StrToInt(rdr["DOCTO_IN_DET_ID"].ToString()),
                                 DocInvId = HgDataToStr.StrToInt(rdr["DOCTO_IN_ID"].ToString()),
-                                AlmacenId = HgDataToStr.StrToInt(rdr["ALMACEN_ID"].ToString()),
-                                ConceptoId = HgDataToStr.StrToInt(rdr["CONCEPTO_IN_ID"].ToString()),
+                                AlmacenId = HgDataToStr.StrToInt(det("ALMACEN_ID").ToString()),
+                                ConceptoId = HgDataToStr.StrToInt(det("CONCEPTO_IN_ID").ToString()),
                                 ClaveArt = rdr["CLAVE_ARTICULO"].ToString(),
                                 ArtId = HgDataToStr.StrToInt(rdr["ARTICULO_ID"].ToString()),
                                 TipoMovto = rdr["TIPO_MOVTO"].ToString(),
@@ -487,13 +490,13 @@ namespace HgMspInventarios
                                 CostoUnitario = HgDataToStr.StrToFloat(rdr["COSTO_UNITARIO"].ToString()),
                                 CostoTotal = HgDataToStr.StrToFloat(rdr["COSTO_TOTAL"].ToString()),
                                 MetodoCosteo = rdr["METODO_COSTEO"].ToString(),
-                                Cancelado = HgDataToStr.StrToBool(rdr["CANCELADO"].ToString()),
-                                Aplicado = HgDataToStr.StrToBool(rdr["APLICADO"].ToString()),
+                                Cancelado = HgDataToStr.StrToBool(det("CANCELADO").ToString()),
+                                Aplicado = HgDataToStr.StrToBool(det("APLICADO").ToString()),
                                 CosteoPendiente = HgDataToStr.StrToBool(rdr["COSTEO_PEND"].ToString()),
                                 PedimentoPendiente = HgDataToStr.StrToBool(rdr["PEDIMENTO_PEND"].ToString()),
                                 Rol = rdr["ROL"].ToString(),
-                                Fecha = HgDataToStr.StrToDateTime(rdr["FECHA"].ToString()),
-                                CentroCostoId = rdr["CENTRO_COSTO_ID"] == DBNull.Value ? 0 : HgDataToStr.StrToInt(rdr["CENTRO_COSTO_ID"].ToString())
+                                Fecha = HgDataToStr.StrToDateTime(det("FECHA").ToString()),
+                                CentroCostoId = det("CENTRO_COSTO_ID") == DBNull.Value ? 0 : HgDataToStr.StrToInt(det("CENTRO_COSTO_ID").ToString())
 
                            };
                            invd.ArtNombre = rdr["ART_NOMBRE"].ToString();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -72,6 +73,22 @@ namespace WeldaRex.Tests
             finally
             {
                 conn.Close();
+            }
+        }
+
+        /// <summary>
+        /// Runs statements on the company as SYSDBA, whose password Debian's package keeps in
+        /// /etc/firebird/3.0/SYSDBA.password (the tests run as root).
+        /// </summary>
+        public static void ComoSysdba(params string[] sentencias)
+        {
+            string clave = File.ReadAllLines("/etc/firebird/3.0/SYSDBA.password").First(l => l.StartsWith("ISC_PASSWORD=")).Substring(13).Trim('"');
+            FbConnectionStringBuilder csb = new FbConnectionStringBuilder(Empresa.ConnectionString) { UserID = "SYSDBA", Password = clave, Role = "" };
+            using (FbConnection conn = new FbConnection(csb.ConnectionString))
+            {
+                conn.Open();
+                foreach (string sentencia in sentencias)
+                    new FbCommand(sentencia, conn).ExecuteNonQuery();
             }
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using FirebirdSql.Data.FirebirdClient;
 using HgComun.Conversiones;
 using HgMspInventarios;
 using HgMspInventarios.InvFisico;
@@ -204,6 +205,32 @@ namespace WeldaRex.Tests
             Assert.Equal(lineaSalida.Id, Convert.ToInt32(Bd.Valor("select docto_in_det_id_sal from doctos_invfis_det where docto_invfis_id = @p0 and articulo_id = @p1", inv.Id, 103)));
         }
 
+        /// <summary>
+        /// The server refuses to apply a document (a trigger made for the test): the count stays
+        /// unapplied, so it can be applied again, and its documents are removed.
+        /// </summary>
+        [Fact]
+        public void SiUnDocumentoNoSeAplicaElInventarioQuedaSinAplicar()
+        {
+            double tornillo = Existencia(1, 103);
+            HgDocInvFisico inv = GuardarInventario(1, Conteo(103, "TOR-14", tornillo - 1));
+            Bd.ComoSysdba("create exception NO_APLICA 'No se aplica'", "create trigger NO_APLICA for DOCTOS_IN before update as begin if (new.APLICADO = 'S') then exception NO_APLICA; end");
+            try
+            {
+                Assert.Throws<FbException>(() => new HgAplicaInvFisico().AplicarInvFisico(inv));
+            }
+            finally
+            {
+                Bd.ComoSysdba("drop trigger NO_APLICA", "drop exception NO_APLICA");
+            }
+
+            Assert.False(inv.Aplicado);
+            Assert.Equal("N", Bd.Valor("select aplicado from doctos_invfis where docto_invfis_id = @p0", inv.Id));
+            Assert.Equal(0, Convert.ToInt32(Bd.Valor("select count(*) from doctos_in where descripcion = @p0", "Ajuste por Inventario físico con folio: " + inv.FolioSinJustificar)));
+            new HgAplicaInvFisico().AplicarInvFisico(inv);
+            Assert.Equal(tornillo - 1, Existencia(1, 103));
+        }
+
         [Fact]
         public void AplicarRechazaInventariosCanceladosOAplicadosYConceptosSinConfigurar()
         {
@@ -240,13 +267,19 @@ namespace WeldaRex.Tests
             HgPersDocInv pers = new HgPersDocInv(Bd.Empresa);
             HgDocInv doc = new HgDocInv { AlmacenId = 1, SucursalId = 1, ConceptoId = 1, NaturalezaConcepto = "E", Fecha = DateTime.Today, Descripcion = "Compra", SistemaOrigen = "IN", UsuarioCreador = Bd.Usuario };
             doc.Partidas.Add(new HgDocInvPartida { AlmacenId = 1, ConceptoId = 1, ArtId = 104, ClaveArt = "PIN-BL19", TipoMovto = "E", Unidades = 2, CostoUnitario = 710, CostoTotal = 1420, MetodoCosteo = "P", Rol = "N", Fecha = DateTime.Today });
+            doc.Partidas.Add(new HgDocInvPartida { AlmacenId = 2, ConceptoId = 1, ArtId = 102, ClaveArt = "DES-PL", TipoMovto = "E", Unidades = 1, MetodoCosteo = "P", Rol = "N", Fecha = DateTime.Today });
             pers.Guardar(doc);
 
             Assert.Equal(sigFolio, doc.Folio);
             Assert.Equal(HgDataToStr.SigFolio(sigFolio), Bd.Valor("select sig_folio from conceptos_in where concepto_in_id = @p0", 1));
+            // Saving it again keeps its creation time.
+            object creado = Bd.Valor("select fecha_hora_creacion from doctos_in where docto_in_id = @p0", doc.Id);
+            pers.Guardar(doc);
+            Assert.Equal(creado, Bd.Valor("select fecha_hora_creacion from doctos_in where docto_in_id = @p0", doc.Id));
             HgDocInv leido = (HgDocInv)pers.Recuperar(doc.Id);
-            Assert.Equal(new object[] { doc.Id, 0, 0, false, "Compra" }, new object[] { leido.Id, leido.AlmacenDestinoId, leido.CentroCostoId, leido.Aplicado, leido.Descripcion });
-            HgDocInvPartida linea = Assert.Single(leido.Partidas);
+            Assert.Equal(new object[] { doc.Id, 1, 0, 0, false, "Compra" }, new object[] { leido.Id, leido.AlmacenId, leido.AlmacenDestinoId, leido.CentroCostoId, leido.Aplicado, leido.Descripcion });
+            Assert.Equal(new[] { 2, 1 }, leido.Partidas.OrderBy(p => p.ArtId).Select(p => p.AlmacenId));
+            HgDocInvPartida linea = leido.Partidas.Single(p => p.ArtId == 104);
             Assert.Equal(new object[] { 104, "PIN-BL19", "Pintura blanca 19 L", 2.0, 710.0 }, new object[] { linea.ArtId, linea.ClaveArt, linea.ArtNombre, linea.Unidades, linea.CostoUnitario });
 
             pers.AplicaDocto(leido);
