@@ -66,7 +66,7 @@ namespace HgMspInventarios
                 throw new ApplicationException("El concepto de Inventario fisco (salida) en Microsip debe tener activa la opción 'Calcular el costo de los movimientos'.");
             }
 
-            HgComun.Bo.HgBoUsuarioMsp u = new HgComun.Pers.HgPersUsuarioMsp(HgSesionesBd.Instancia.GetBd("config")).GetUsuarioActual();
+            HgComun.Bo.HgBoUsuarioMsp usuario = new HgComun.Pers.HgPersUsuarioMsp(HgSesionesBd.Instancia.GetBd("config")).GetUsuarioActual();
 
             // Both documents are built even when one ends up with no lines; only documents that
             // have lines are saved and applied.
@@ -84,8 +84,8 @@ namespace HgMspInventarios
                 FormaEmitida = false,
                 Contabilizado = false,
                 SistemaOrigen = "IF",
-                UsuarioCreador = u.Nombre,
-                UsuarioUltModif = u.Nombre
+                UsuarioCreador = usuario.Nombre,
+                UsuarioUltModif = usuario.Nombre
             };
 
             HgDocInv doc_salida = new HgDocInv()
@@ -102,8 +102,8 @@ namespace HgMspInventarios
                 FormaEmitida = false,
                 Contabilizado = false,
                 SistemaOrigen = "IF",
-                UsuarioCreador = u.Nombre,
-                UsuarioUltModif = u.Nombre
+                UsuarioCreador = usuario.Nombre,
+                UsuarioUltModif = usuario.Nombre
             };
 
             /*Recorriendo partidas del documento para determinar si son de entrada
@@ -115,20 +115,20 @@ namespace HgMspInventarios
             // The registry costing method is read once and stamped on every generated line.
             string metodoCosteo = new HgComun.Pers.HgPersRegistryEmpresa(HgSesionesBd.Instancia.GetBd("empresa")).GetValorRegistry("METODO_COSTEO");
 
-            foreach (HgDocInvFisicoPartida pto in docInvFisico.Partidas)
+            foreach (HgDocInvFisicoPartida partidaInvFisico in docInvFisico.Partidas)
             {
                 // Stock is read as of the count date, so each adjustment is the difference from
                 // the stock on that day, not from the current stock.
-                exist = persAlmacen.GetExistenciaArtAlmacen(docInvFisico.AlmacenId, pto.ArtId, docInvFisico.Fecha);
+                exist = persAlmacen.GetExistenciaArtAlmacen(docInvFisico.AlmacenId, partidaInvFisico.ArtId, docInvFisico.Fecha);
                 // Items whose counted units equal recorded stock produce no line. The comparison
                 // is an exact double equality.
-                if (exist != pto.Unidades)
+                if (exist != partidaInvFisico.Unidades)
                 {
                     partida = new HgDocInvPartida()
                     {
                         AlmacenId = docInvFisico.AlmacenId,
-                        ClaveArt = pto.ClaveArt,
-                        ArtId = pto.ArtId,
+                        ClaveArt = partidaInvFisico.ClaveArt,
+                        ArtId = partidaInvFisico.ArtId,
                         Cancelado = false,
                         Aplicado = false,
                         CosteoPendiente = true,
@@ -140,11 +140,11 @@ namespace HgMspInventarios
 
                     // Example: recorded 10, counted 7 gives an exit line of 3 units; recorded 4,
                     // counted 6 gives an entry line of 2 units. Units are always positive.
-                    if (exist > pto.Unidades)
+                    if (exist > partidaInvFisico.Unidades)
                     {
                         // DocInvId is copied from a document that has not been saved yet.
                         partida.DocInvId = doc_salida.Id;
-                        partida.Unidades = exist - pto.Unidades;
+                        partida.Unidades = exist - partidaInvFisico.Unidades;
                         partida.ConceptoId = bo_conceptoSalida.Id;
                         partida.TipoMovto = "S";
                         doc_salida.Partidas.Add(partida);
@@ -152,7 +152,7 @@ namespace HgMspInventarios
                     else
                     {
                         partida.DocInvId = doc_entrada.Id;
-                        partida.Unidades = pto.Unidades - exist;
+                        partida.Unidades = partidaInvFisico.Unidades - exist;
                         partida.ConceptoId = bo_conceptoEntrada.Id;
                         partida.TipoMovto = "E";
                         doc_entrada.Partidas.Add(partida);
@@ -191,8 +191,8 @@ namespace HgMspInventarios
                 }
 
                 //Aplicando cambios a la BD.
-                HgPersInvFisico pfic = new HgPersInvFisico(HgSesionesBd.Instancia.GetBd("empresa"));
-                pfic.AplicaInvFisico(docInvFisico.Id, doc_entrada, doc_salida);
+                HgPersInvFisico persInvFisico = new HgPersInvFisico(HgSesionesBd.Instancia.GetBd("empresa"));
+                persInvFisico.AplicaInvFisico(docInvFisico.Id, doc_entrada, doc_salida);
                 // The in-memory flag is set only after the database call succeeds.
                 docInvFisico.Aplicado = true;
             }

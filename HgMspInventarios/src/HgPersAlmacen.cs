@@ -54,7 +54,7 @@ namespace HgMspInventarios
 
         public override HgBo Recuperar(int pId)
         {
-            HgBoAlmacen _HgBoAlmacen = new HgBoAlmacen();
+            HgBoAlmacen bo = new HgBoAlmacen();
 
             try
             {
@@ -71,13 +71,13 @@ namespace HgMspInventarios
                 if (rdr.Read())
                 {
 
-                    _HgBoAlmacen.Id = pId;
-                    _HgBoAlmacen.Nombre = rdr["nombre"].ToString();
+                    bo.Id = pId;
+                    bo.Nombre = rdr["nombre"].ToString();
 
                 }
                 else
                 {
-                    _HgBoAlmacen.Id = 0;
+                    bo.Id = 0;
                 }
             }
             finally
@@ -85,7 +85,7 @@ namespace HgMspInventarios
                 _connBd.Close();
             }
 
-            return _HgBoAlmacen;
+            return bo;
         }
 
         public double GetExistenciaArtAlmacen(int idAlmacen, int idArticulo, DateTime fecha)

@@ -364,7 +364,7 @@ namespace HgMspInventarios
         /// The command is prepared once with placeholder values, so the parameters exist and only
         /// their Value is changed inside the loop.
         /// </summary>
-        void GuardarPartidas(DbConnection pConnBd, DbTransaction pTrans, int pInvFisId, List<HgDocInvPartida> pPartidas, HgDocInv docInv)
+        void GuardarPartidas(DbConnection pConnBd, DbTransaction pTrans, int pDocInvId, List<HgDocInvPartida> pPartidas, HgDocInv docInv)
         {
             DbCommand cmmI = CrearComandoTexto(pConnBd, cInsertDocInvDet, pTrans);
             SetParametro(cmmI, "@DOCTO_IN_DET_ID", 0);
@@ -395,7 +395,7 @@ namespace HgMspInventarios
                     // Each line takes its own id from the same generator used for documents.
                     invd.Id = base.GetDoctoId(_connBd, pTrans);
                     cmmI.Parameters["@DOCTO_IN_DET_ID"].Value = invd.Id;
-                    // The header id is used instead of pInvFisId; both are the same value in the
+                    // The header id is used instead of pDocInvId; both are the same value in the
                     // only call that is shown.
                     cmmI.Parameters["@DOCTO_IN_ID"].Value = docInv.Id;
                     cmmI.Parameters["@ALMACEN_ID"].Value = invd.AlmacenId;

@@ -118,7 +118,7 @@ namespace HgMspInventarios
         {
             // A pBo of any other type leaves this null, and the first member access throws inside
             // the transaction.
-            HgDocInvFisico pInvFisico = pBo as HgDocInvFisico;
+            HgDocInvFisico vInvFisico = pBo as HgDocInvFisico;
 
             try
             {
@@ -134,44 +134,44 @@ namespace HgMspInventarios
                     DbCommand vCmd = CrearComandoTexto(_connBd, cDeleteInvFisicoDet, vTransRc);
                     // Lines go first because they reference the header. For a new document (Id -1)
                     // both deletes match nothing.
-                    SetParametro(vCmd, "@DOCTO_INVFIS_ID", pInvFisico.Id);
+                    SetParametro(vCmd, "@DOCTO_INVFIS_ID", vInvFisico.Id);
                     vCmd.ExecuteNonQuery();
 
                     // Elimina el encabezado del documento
                     vCmd = CrearComandoTexto(_connBd, cDeleteInvFisico, vTransRc);
-                    SetParametro(vCmd, "@DOCTO_INVFIS_ID", pInvFisico.Id);
+                    SetParametro(vCmd, "@DOCTO_INVFIS_ID", vInvFisico.Id);
                     vCmd.ExecuteNonQuery();
 
                     //Actualiza la cadena del folio
-                    if (pInvFisico.Folio == string.Empty)
+                    if (vInvFisico.Folio == string.Empty)
                     {
-                        pInvFisico.Folio = this.GetFolioInvFis(_connBd, vTransRc, pInvFisico);
+                        vInvFisico.Folio = this.GetFolioInvFis(_connBd, vTransRc, vInvFisico);
                     }
 
                     // Obtiene el id del nuevo InvFisico
-                    if (pInvFisico.Id == -1)
+                    if (vInvFisico.Id == -1)
                     {
-                        pInvFisico.Id = GetDoctoId(_connBd, vTransRc);
+                        vInvFisico.Id = GetDoctoId(_connBd, vTransRc);
                     }
 
                     // Obtiene el comando y agrega los parámetros de la instrucción que inserta el nuevo invFisico
                     DbCommand vCmdInv = CrearComandoTexto(_connBd, cInsertInvFis, vTransRc);
-                    SetParametro(vCmdInv, "@DOCTO_INVFIS_ID", pInvFisico.Id);
-                    SetParametro(vCmdInv, "@ALMACEN_ID", pInvFisico.AlmacenId);
-                    SetParametro(vCmdInv, "@SUCURSAL_ID", pInvFisico.SucursalId);
-                    SetParametro(vCmdInv, "@FOLIO", pInvFisico.Folio);
-                    SetParametro(vCmdInv, "@FECHA", pInvFisico.Fecha);
-                    SetParametro(vCmdInv, "@CANCELADO", HgDataToStr.BoolToStr(pInvFisico.Cancelado));
-                    SetParametro(vCmdInv, "@APLICADO", HgDataToStr.BoolToStr(pInvFisico.Aplicado));
-                    SetParametro(vCmdInv, "@DESCRIPCION", pInvFisico.Descripcion);
-                    SetParametro(vCmdInv, "@USUARIO_CREADOR", pInvFisico.UsuarioCreador);
-                    SetParametro(vCmdInv, "@FECHA_HORA_CREACION", pInvFisico.FechaHoraCreacion);
-                    SetParametro(vCmdInv, "@USUARIO_ULT_MODIF", pInvFisico.UsuarioUltModif);
-                    SetParametro(vCmdInv, "@FECHA_HORA_ULT_MODIF", pInvFisico.FechaHoraUltModif);
+                    SetParametro(vCmdInv, "@DOCTO_INVFIS_ID", vInvFisico.Id);
+                    SetParametro(vCmdInv, "@ALMACEN_ID", vInvFisico.AlmacenId);
+                    SetParametro(vCmdInv, "@SUCURSAL_ID", vInvFisico.SucursalId);
+                    SetParametro(vCmdInv, "@FOLIO", vInvFisico.Folio);
+                    SetParametro(vCmdInv, "@FECHA", vInvFisico.Fecha);
+                    SetParametro(vCmdInv, "@CANCELADO", HgDataToStr.BoolToStr(vInvFisico.Cancelado));
+                    SetParametro(vCmdInv, "@APLICADO", HgDataToStr.BoolToStr(vInvFisico.Aplicado));
+                    SetParametro(vCmdInv, "@DESCRIPCION", vInvFisico.Descripcion);
+                    SetParametro(vCmdInv, "@USUARIO_CREADOR", vInvFisico.UsuarioCreador);
+                    SetParametro(vCmdInv, "@FECHA_HORA_CREACION", vInvFisico.FechaHoraCreacion);
+                    SetParametro(vCmdInv, "@USUARIO_ULT_MODIF", vInvFisico.UsuarioUltModif);
+                    SetParametro(vCmdInv, "@FECHA_HORA_ULT_MODIF", vInvFisico.FechaHoraUltModif);
                     vCmdInv.ExecuteNonQuery();
 
                     // Guarda las partidas del docto.
-                    this.GuardarPartidas(_connBd, vTransRc, pInvFisico.Id, pInvFisico.Partidas);
+                    this.GuardarPartidas(_connBd, vTransRc, vInvFisico.Id, vInvFisico.Partidas);
 
                     vTransRc.Commit();
                 }
@@ -309,7 +309,7 @@ namespace HgMspInventarios
         public override HgComun.Bo.HgBo RecuperarPorFolio(string pFolio)
         {
             HgDocInvFisico vRecuperado = new HgDocInvFisico();
-            int vDocto_invfis_id;
+            int vDoctoInvFisId;
 
             try
             {
@@ -325,13 +325,13 @@ namespace HgMspInventarios
 
                 if (dr.Read())
                 {
-                    vDocto_invfis_id = int.Parse(dr["DOCTO_INVFIS_ID"].ToString());
+                    vDoctoInvFisId = int.Parse(dr["DOCTO_INVFIS_ID"].ToString());
                 }
                 else
                 {
                     // 0 stands for "not found"; the caller gets an empty document with Id 0 rather
                     // than null.
-                    vDocto_invfis_id = 0;
+                    vDoctoInvFisId = 0;
                 }
                 dr.Close();
             }
@@ -342,9 +342,9 @@ namespace HgMspInventarios
                 _connBd.Close();
             }
 
-            if(vDocto_invfis_id != 0)
+            if(vDoctoInvFisId != 0)
             {
-                vRecuperado = Recuperar(vDocto_invfis_id) as HgDocInvFisico;
+                vRecuperado = Recuperar(vDoctoInvFisId) as HgDocInvFisico;
             }
             else
             {

@@ -47,9 +47,9 @@ namespace WeldaRex
                     newFile = new FileInfo(ruta);
                 }
 
-                using (ExcelPackage _package = new ExcelPackage(newFile))
+                using (ExcelPackage package = new ExcelPackage(newFile))
                 {
-                    _worksheet = _package.Workbook.Worksheets.Add("Resultados");
+                    _worksheet = package.Workbook.Worksheets.Add("Resultados");
 
                     HgPersRegistryEmpresa hgPersRegistryEmpresa = new HgPersRegistryEmpresa(HgSesionesBd.Instancia.GetBd("empresa"));
 
@@ -64,16 +64,16 @@ namespace WeldaRex
                         if (col.Visible)
                             columnas.Add(col.Index);
 
-                    int renglonActualColumna = 1;
+                    int columnaActual = 1;
                     foreach (int columna in columnas)
                     {
                         // The number format applies to the whole sheet column, including text
                         // titles.
-                        _worksheet.Column(renglonActualColumna).Style.Numberformat.Format = "#,0.00###";
-                        _worksheet.Cells[_renglonActual, renglonActualColumna].Style.Fill.PatternType = ExcelFillStyle.Solid;
-                        _worksheet.Cells[_renglonActual, renglonActualColumna].Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightGray);
-                        _worksheet.Cells[_renglonActual, renglonActualColumna].Value = datos.Columns[columna].HeaderText;
-                        renglonActualColumna++;
+                        _worksheet.Column(columnaActual).Style.Numberformat.Format = "#,0.00###";
+                        _worksheet.Cells[_renglonActual, columnaActual].Style.Fill.PatternType = ExcelFillStyle.Solid;
+                        _worksheet.Cells[_renglonActual, columnaActual].Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightGray);
+                        _worksheet.Cells[_renglonActual, columnaActual].Value = datos.Columns[columna].HeaderText;
+                        columnaActual++;
                     }
 
                     _renglonActual++;
@@ -84,12 +84,12 @@ namespace WeldaRex
                     // agregar detalles
                     foreach (DataGridViewRow row in datos.Rows)
                     {
-                        renglonActualColumna = 1;
+                        columnaActual = 1;
 
                         foreach (int columna in columnas)
                         {
-                            _worksheet.Cells[_renglonActual, renglonActualColumna].Value = row.Cells[columna].Value;
-                            renglonActualColumna++;
+                            _worksheet.Cells[_renglonActual, columnaActual].Value = row.Cells[columna].Value;
+                            columnaActual++;
                         }
                         _renglonActual++;
                     }
@@ -98,13 +98,13 @@ namespace WeldaRex
                     AgregarTotalesHook();
 
                     // hacer autoajuste
-                    renglonActualColumna = 1;
+                    columnaActual = 1;
                     foreach (int columna in columnas)
                     {
-                        _worksheet.Column(renglonActualColumna).AutoFit();
-                        renglonActualColumna++;
+                        _worksheet.Column(columnaActual).AutoFit();
+                        columnaActual++;
                     }
-                    _package.Save();
+                    package.Save();
                 }
             }
             catch (Exception ex)

@@ -111,9 +111,9 @@ namespace HgMspInventarios.InvFisico
             
             archivos = Directory.GetFiles(_pathConteoDir);
 
-            foreach (string pArchivo in archivos)
+            foreach (string archivo in archivos)
             {
-                File.Delete(pArchivo);
+                File.Delete(archivo);
             }
         }
 

@@ -16,10 +16,10 @@ namespace HgMspInventarios.InvFisico
                                                        " FROM DOCTOS_IN D JOIN DOCTOS_IN_DET DD ON D.DOCTO_IN_ID = DD.DOCTO_IN_ID JOIN CONCEPTOS_IN C ON D.CONCEPTO_IN_ID = C.CONCEPTO_IN_ID"+
                                                        " WHERE D.FECHA_HORA_ULT_MODIF >= @FECHA_HORA AND D.SUCURSAL_ID = @SUCURSAL_ID AND DD.ALMACEN_ID = @ALMACEN_ID AND DD.ARTICULO_ID = @ARTICULO_ID AND DD.APLICADO = 'S' AND DD.CANCELADO = 'N' ";
 
-        public const string cSelectNoContados1 = "SELECT A.ARTICULO_ID, A.NOMBRE, C.CLAVE_ARTICULO FROM ARTICULOS A" +
+        public const string cSelectNoContadosInicio = "SELECT A.ARTICULO_ID, A.NOMBRE, C.CLAVE_ARTICULO FROM ARTICULOS A" +
                                                 " LEFT JOIN EXIVAL_ART(A.ARTICULO_ID, @ALMACEN_ID, @FECHA, 'S', @SUCURSAL_ID) B ON A.ARTICULO_ID = B.ARTICULO_ID LEFT JOIN GET_CLAVE_ART(A.ARTICULO_ID) C ON A.ARTICULO_ID = C.ARTICULO_ID" +
                                                 " WHERE A.ES_ALMACENABLE = 'S' AND B.EXISTENCIA <> 0 AND A.LINEA_ARTICULO_ID IN (";
-        public const string cSelectNoContados2 = " ORDER BY A.NOMBRE";
+        public const string cSelectNoContadosFin = " ORDER BY A.NOMBRE";
 
         private static string cSelectMovsDia = "SELECT D.FECHA, D.FECHA_HORA_CREACION, D.FECHA_HORA_ULT_MODIF, D.FOLIO, DD.UNIDADES, DD.CLAVE_ARTICULO, DD.TIPO_MOVTO, C.NOMBRE AS CONCEPTO"+
                                                         " FROM DOCTOS_IN D JOIN DOCTOS_IN_DET DD ON D.DOCTO_IN_ID = DD.DOCTO_IN_ID JOIN CONCEPTOS_IN C ON D.CONCEPTO_IN_ID = C.CONCEPTO_IN_ID" +
@@ -126,7 +126,7 @@ namespace HgMspInventarios.InvFisico
 
                 DbCommand bdCommand = pBdConn.CreateCommand();
                 bdCommand.CommandType = System.Data.CommandType.Text;
-                StringBuilder sbSelectLineas = new StringBuilder(HgDocInvFisicoMovsPosteriores.cSelectNoContados1);
+                StringBuilder sbSelectLineas = new StringBuilder(HgDocInvFisicoMovsPosteriores.cSelectNoContadosInicio);
                 int i;
 
                 // The line ids are ints, so they are written into the IN list directly. Example:
@@ -141,7 +141,7 @@ namespace HgMspInventarios.InvFisico
                         sbSelectLineas.Append(pIdsLineasContadas.ElementAt(i).ToString() + ",");
                     }
                 }
-                sbSelectLineas.Append(HgDocInvFisicoMovsPosteriores.cSelectNoContados2);
+                sbSelectLineas.Append(HgDocInvFisicoMovsPosteriores.cSelectNoContadosFin);
                 bdCommand.CommandText = sbSelectLineas.ToString();
 
 

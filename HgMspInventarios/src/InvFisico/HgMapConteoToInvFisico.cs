@@ -27,15 +27,15 @@ namespace HgMspInventarios.InvFisico
             nInventario.FechaHoraUltModif = nInventario.FechaHoraCreacion;
             
             HgDocInvFisicoPartida nPartida;
-            foreach(HgConteoPartida lConteoParitda in pPartidas)
+            foreach(HgConteoPartida lConteoPartida in pPartidas)
             {
                 nPartida = new HgDocInvFisicoPartida();
                 nPartida.Id = -1;
-                nPartida.ClaveArt = lConteoParitda.ArtClave;
-                nPartida.ArtId = lConteoParitda.ArtId;
+                nPartida.ClaveArt = lConteoPartida.ArtClave;
+                nPartida.ArtId = lConteoPartida.ArtId;
                 // Unidades takes the count after any movement adjustments, with one line for each
                 // entry.
-                nPartida.Unidades = lConteoParitda.Conteo;
+                nPartida.Unidades = lConteoPartida.Conteo;
                 nInventario.Partidas.Add(nPartida);
             }
 

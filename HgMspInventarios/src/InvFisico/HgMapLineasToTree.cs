@@ -34,18 +34,18 @@ namespace HgMspInventarios.InvFisico
                 string lGrupoId = "0";
                 string lLineaId = "0";
                 WebControls.TreeNode Node = new WebControls.TreeNode();
-                WebControls.TreeNode PrimerNode = new WebControls.TreeNode();
+                WebControls.TreeNode GrupoNode = new WebControls.TreeNode();
 
                 while (bdDataReader.Read())
                 {
                     // A new group id starts a new top-level node. Line rows that follow attach to
-                    // it through PrimerNode.
+                    // it through GrupoNode.
                     if (lGrupoId != bdDataReader["grupo_linea_id"].ToString())
                     {
                         lGrupoId = bdDataReader["grupo_linea_id"].ToString();
                         Node = new WebControls.TreeNode(bdDataReader["grupo"].ToString(), lGrupoId);
                         Node.SelectAction = WebControls.TreeNodeSelectAction.None;
-                        PrimerNode = Node;
+                        GrupoNode = Node;
                         pTree.Nodes.Add(Node);
                     }
                     // This compares only with the previous row's line id. It depends on each line
@@ -55,7 +55,7 @@ namespace HgMspInventarios.InvFisico
                         lLineaId = bdDataReader["linea_articulo_id"].ToString();
                         Node = new WebControls.TreeNode(bdDataReader["linea"].ToString(), lLineaId);
                         Node.SelectAction = WebControls.TreeNodeSelectAction.None; 
-                        PrimerNode.ChildNodes.Add(Node);
+                        GrupoNode.ChildNodes.Add(Node);
                     }
                 }
                 bdDataReader.Close();
@@ -81,7 +81,7 @@ namespace HgMspInventarios.InvFisico
                 string lGrupoId = "0";
                 string lLineaId = "0";
                 WinForms.TreeNode Node = new WinForms.TreeNode();
-                WinForms.TreeNode PrimerNode = new WinForms.TreeNode();
+                WinForms.TreeNode GrupoNode = new WinForms.TreeNode();
 
                 while (bdDataReader.Read())
                 {
@@ -90,7 +90,7 @@ namespace HgMspInventarios.InvFisico
                         lGrupoId = bdDataReader["grupo_linea_id"].ToString();
                         Node = new WinForms.TreeNode(bdDataReader["grupo"].ToString());
                         Node.Tag = lGrupoId;
-                        PrimerNode = Node;
+                        GrupoNode = Node;
                         pTree.Nodes.Add(Node);
                     }
                     if (lLineaId != bdDataReader["linea_articulo_id"].ToString())
@@ -98,7 +98,7 @@ namespace HgMspInventarios.InvFisico
                         lLineaId = bdDataReader["linea_articulo_id"].ToString();
                         Node = new WinForms.TreeNode(bdDataReader["linea"].ToString());
                         Node.Tag = lLineaId;
-                        PrimerNode.Nodes.Add(Node);
+                        GrupoNode.Nodes.Add(Node);
                     }
                 }
                 bdDataReader.Close();

@@ -35,7 +35,7 @@ namespace WeldaRex.Forms
             this.txtbxUsuario = new System.Windows.Forms.TextBox();
             this.lblContraseña = new System.Windows.Forms.Label();
             this.lblConexion = new System.Windows.Forms.Label();
-            this.lblUsusario = new System.Windows.Forms.Label();
+            this.lblUsuario = new System.Windows.Forms.Label();
             this.pnlComandos = new System.Windows.Forms.Panel();
             this.btnAceptar = new System.Windows.Forms.Button();
             this.btnCancelar = new System.Windows.Forms.Button();
@@ -53,7 +53,7 @@ namespace WeldaRex.Forms
             this.pnlConexiones.Controls.Add(this.txtbxUsuario);
             this.pnlConexiones.Controls.Add(this.lblContraseña);
             this.pnlConexiones.Controls.Add(this.lblConexion);
-            this.pnlConexiones.Controls.Add(this.lblUsusario);
+            this.pnlConexiones.Controls.Add(this.lblUsuario);
             this.pnlConexiones.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pnlConexiones.Location = new System.Drawing.Point(0, 100);
             this.pnlConexiones.Name = "pnlConexiones";
@@ -103,15 +103,15 @@ namespace WeldaRex.Forms
             this.lblConexion.TabIndex = 2;
             this.lblConexion.Text = "Cone&xión:";
             // 
-            // lblUsusario
+            // lblUsuario
             // 
-            this.lblUsusario.AutoSize = true;
-            this.lblUsusario.Cursor = System.Windows.Forms.Cursors.Default;
-            this.lblUsusario.Location = new System.Drawing.Point(23, 15);
-            this.lblUsusario.Name = "lblUsusario";
-            this.lblUsusario.Size = new System.Drawing.Size(99, 13);
-            this.lblUsusario.TabIndex = 0;
-            this.lblUsusario.Text = "&Nombre de usuario:";
+            this.lblUsuario.AutoSize = true;
+            this.lblUsuario.Cursor = System.Windows.Forms.Cursors.Default;
+            this.lblUsuario.Location = new System.Drawing.Point(23, 15);
+            this.lblUsuario.Name = "lblUsuario";
+            this.lblUsuario.Size = new System.Drawing.Size(99, 13);
+            this.lblUsuario.TabIndex = 0;
+            this.lblUsuario.Text = "&Nombre de usuario:";
             // 
             // pnlComandos
             // 
@@ -185,7 +185,7 @@ namespace WeldaRex.Forms
         private System.Windows.Forms.TextBox txtbxUsuario;
         private System.Windows.Forms.Label lblContraseña;
         private System.Windows.Forms.Label lblConexion;
-        private System.Windows.Forms.Label lblUsusario;
+        private System.Windows.Forms.Label lblUsuario;
         private System.Windows.Forms.TextBox txtbxContraseña;
         private System.Windows.Forms.ComboBox cmbxConexiones;
     }

@@ -38,10 +38,10 @@ namespace WeldaRex.Forms
             // The data directory's separator decides how every file path is built here. Any "/"
             // marks a Unix-style server path, and that choice is reused when the company path is
             // built.
-            bool unixopath = (cmbxConexiones.SelectedItem as HgConexionMsp).DirectorioDatos.Contains("/");
+            bool rutaUnix = (cmbxConexiones.SelectedItem as HgConexionMsp).DirectorioDatos.Contains("/");
             string dataSource = (cmbxConexiones.SelectedItem as HgConexionMsp).Servidor;
             string database;
-            if (unixopath)
+            if (rutaUnix)
             {
                 database = (cmbxConexiones.SelectedItem as HgConexionMsp).DirectorioDatos + "/System/Metadatos.fdb";
             }
@@ -125,21 +125,21 @@ namespace WeldaRex.Forms
             else
             {
                 // Conexion con la empresa
-                DbConnection dbConexion2 = HgPers.DbProvFact.CreateConnection();
+                DbConnection dbConnEmpresa = HgPers.DbProvFact.CreateConnection();
                 // The company file takes the upper-cased company name. For example, "Acme" on
                 // C:\Data gives C:\Data\System\ACME.fdb, and the next step removes "System\" to
                 // give C:\Data\ACME.fdb.
-                dbConexion2.ConnectionString = dbConnMetadatos.ConnectionString.Replace("Metadatos.fdb", nombreEmpresaSelecc.ToUpper() + ".fdb");
-                if (unixopath)
+                dbConnEmpresa.ConnectionString = dbConnMetadatos.ConnectionString.Replace("Metadatos.fdb", nombreEmpresaSelecc.ToUpper() + ".fdb");
+                if (rutaUnix)
                 {
-                    dbConexion2.ConnectionString = dbConexion2.ConnectionString.Replace("System/", null);
+                    dbConnEmpresa.ConnectionString = dbConnEmpresa.ConnectionString.Replace("System/", null);
                 }
                 else
                 {
-                    dbConexion2.ConnectionString = dbConexion2.ConnectionString.Replace("System\\", null);
+                    dbConnEmpresa.ConnectionString = dbConnEmpresa.ConnectionString.Replace("System\\", null);
                 }
                 
-                HgSesionesBd.Instancia.AddBd("empresa", dbConexion2);
+                HgSesionesBd.Instancia.AddBd("empresa", dbConnEmpresa);
                 DialogResult = DialogResult.OK;
             }
         }
