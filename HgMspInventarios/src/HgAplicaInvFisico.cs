@@ -66,7 +66,7 @@ namespace HgMspInventarios
                 throw new ApplicationException("El concepto de Inventario fisco (salida) en Microsip debe tener activa la opción 'Calcular el costo de los movimientos'.");
             }
 
-            HgComun.Bo.HgBoUsuarioMsp usuario = new HgComun.Pers.HgPersUsuarioMsp(HgSesionesBd.Instancia.GetBd("config")).GetUsuarioActual();
+            HgComun.Bo.HgBoUsuarioMsp usuario = new HgPersUsuarioMsp(HgSesionesBd.Instancia.GetBd("config")).GetUsuarioActual();
 
             // Both documents are built even when one ends up with no lines; only documents that
             // have lines are saved and applied.
@@ -113,7 +113,7 @@ namespace HgMspInventarios
             HgDocInvPartida partida;
 
             // The registry costing method is read once and stamped on every generated line.
-            string metodoCosteo = new HgComun.Pers.HgPersRegistryEmpresa(HgSesionesBd.Instancia.GetBd("empresa")).GetValorRegistry("METODO_COSTEO");
+            string metodoCosteo = new HgPersRegistryEmpresa(HgSesionesBd.Instancia.GetBd("empresa")).GetValorRegistry("METODO_COSTEO");
 
             foreach (HgDocInvFisicoPartida partidaInvFisico in docInvFisico.Partidas)
             {

@@ -471,9 +471,9 @@ namespace HgMspInventarios
                                 docInv.Contabilizado = HgDataToStr.StrToBool(rdr["CONTABILIZADO"].ToString());
                                 docInv.SistemaOrigen = rdr["SISTEMA_ORIGEN"].ToString();
                                 // Base
-                                LlenarCreacionModificacion(rdr, docInv as HgBo);
+                                LlenarCreacionModificacion(rdr, docInv);
                                 // Llena cancelacion
-                                LlenarCancelacion(rdr, docInv as HgBoDocto);
+                                LlenarCancelacion(rdr, docInv);
                                 leerMaster = false;
                             }
                             // Aqui se hacen las partidas

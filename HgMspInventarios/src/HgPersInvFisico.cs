@@ -98,8 +98,7 @@ namespace HgMspInventarios
             vCmd.ExecuteNonQuery();
 
             // Formar y regresar el folio.
-            string vRegresar = HgDataToStr.StrToFolio(serie + consecutivo);
-            return vRegresar;
+            return HgDataToStr.StrToFolio(serie + consecutivo);
         }
         #endregion
 
@@ -231,7 +230,7 @@ namespace HgMspInventarios
         /// Recupera el inventario físico.
         /// </summary>
         /// <param name="pId"></param>
-        public override HgComun.Bo.HgBo Recuperar(int pId)
+        public override HgBo Recuperar(int pId)
         {
             HgDocInvFisico vRecuperado = new HgDocInvFisico();
 
@@ -306,7 +305,7 @@ namespace HgMspInventarios
         /// </summary>
         /// <param name="pFolio"></param>
         /// <returns></returns>
-        public override HgComun.Bo.HgBo RecuperarPorFolio(string pFolio)
+        public override HgBo RecuperarPorFolio(string pFolio)
         {
             HgDocInvFisico vRecuperado = new HgDocInvFisico();
             int vDoctoInvFisId;
@@ -316,7 +315,7 @@ namespace HgMspInventarios
                 _connBd.Open();
 
                 // Usa una transacción distinta para permitir "Lecturas no repetibles" ya que está dentro de busqueda avanzada
-                System.Data.Common.DbTransaction vTransLr = _connBd.BeginTransaction();
+                DbTransaction vTransLr = _connBd.BeginTransaction();
 
                 DbCommand vCmd = CrearComandoTexto(_connBd, cBuscarPorFolio, vTransLr);
                 SetParametro(vCmd, "@FOLIO", pFolio);
@@ -371,7 +370,7 @@ namespace HgMspInventarios
                 DbTransaction vTransLr = _connBd.BeginTransaction();
 
                 // Actualiza las unidades de la partida.
-                System.Data.Common.DbCommand vCmd = CrearComandoTexto(_connBd, cUpdatePartidaUnidades, vTransLr);
+                DbCommand vCmd = CrearComandoTexto(_connBd, cUpdatePartidaUnidades, vTransLr);
                 SetParametro(vCmd, "@UNIDADES", pPartida.Unidades);
                 SetParametro(vCmd, "@DOCTO_INVFIS_DET_ID", pPartida.Id);
                 vCmd.ExecuteNonQuery();

@@ -96,10 +96,10 @@ namespace HgComun.Conversiones
             string serie = pFolio.Substring(0, 3);
             // Trims trailing zeros from the series, so a series that ends in 0 loses that digit as
             // well.
-            serie = serie.TrimEnd(char.Parse("0"));
+            serie = serie.TrimEnd('0');
 
             string numFolio = pFolio.Substring(3, 6);
-            numFolio = numFolio.TrimStart(char.Parse("0"));
+            numFolio = numFolio.TrimStart('0');
 
             return serie + numFolio;
         }
@@ -112,7 +112,7 @@ namespace HgComun.Conversiones
         {
             string serie = Folio.Substring(0, 3);
             string numFolio = Folio.Substring(3, 6);
-            return serie + (int.Parse(numFolio) + 1).ToString().PadLeft(6, char.Parse("0"));
+            return serie + (int.Parse(numFolio) + 1).ToString().PadLeft(6, '0');
         }
 
         public static string StrToFolio(string pString)
@@ -141,7 +141,7 @@ namespace HgComun.Conversiones
                 numFolio = pString.Substring(prefijo.Length);
             }
             if (prefijo.Length + numFolio.Length < 9)
-                numFolio = numFolio.PadLeft((9 - prefijo.Length), char.Parse("0"));
+                numFolio = numFolio.PadLeft((9 - prefijo.Length), '0');
             return prefijo + numFolio;
         }
     }

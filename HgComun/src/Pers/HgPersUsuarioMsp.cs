@@ -62,7 +62,7 @@ namespace HgComun.Pers
                 _connBd.Open();
 
                 DbCommand comando = this._connBd.CreateCommand();
-                comando.CommandType = System.Data.CommandType.Text;
+                comando.CommandType = CommandType.Text;
                 comando.CommandText = cBuscarPorNombre;
 
                 DbParameter p = comando.CreateParameter();
@@ -101,7 +101,7 @@ namespace HgComun.Pers
                     _connBd.Open();
 
                     var comando = this._connBd.CreateCommand();
-                    comando.CommandType = System.Data.CommandType.Text;
+                    comando.CommandType = CommandType.Text;
                     comando.CommandText = "select nombre_corto from empresas order by nombre_corto";
 
                     DbDataReader reader = comando.ExecuteReader();
@@ -121,7 +121,7 @@ namespace HgComun.Pers
                     _connBd.Open();
 
                     DbCommand comando = this._connBd.CreateCommand();
-                    comando.CommandType = System.Data.CommandType.Text;
+                    comando.CommandType = CommandType.Text;
                     comando.CommandText = "select b.nombre_corto from empresas_usuarios a join empresas b on a.empresa_id = b.empresa_id where a.usuario_id = @usuario_id order by b.nombre_corto";
 
                     DbParameter p = comando.CreateParameter();
@@ -162,7 +162,7 @@ namespace HgComun.Pers
                 _connBd.Open();
 
                 var comando = this._connBd.CreateCommand();
-                comando.CommandType = System.Data.CommandType.Text;
+                comando.CommandType = CommandType.Text;
                 comando.CommandText = "select first 1 nombre_corto, current_user as usuario from EMPRESAS";
 
                 DbDataReader reader = comando.ExecuteReader();
@@ -197,7 +197,7 @@ namespace HgComun.Pers
                 _connBd.Open();
 
                 var comando = this._connBd.CreateCommand();
-                comando.CommandType = System.Data.CommandType.Text;
+                comando.CommandType = CommandType.Text;
                 comando.CommandText = "select * from DERECHOS_USUARIOS where USUARIO_ID = @usuario_id and CLAVE_OBJETO = @clave";
                 DbParameter p = comando.CreateParameter();
                 p.ParameterName = "@usuario_id";

@@ -36,7 +36,7 @@ namespace HgMspInventarios.InvFisico
 
             foreach (string archivo in archivos)
             {
-                listaArchivos.Add(archivo.ToString(), Path.GetFileName(archivo.ToString()));
+                listaArchivos.Add(archivo, Path.GetFileName(archivo));
             }
 
             return listaArchivos;
@@ -91,7 +91,7 @@ namespace HgMspInventarios.InvFisico
                            group c by new { c.ArtId } into g
                            select new HgConteoPartida()
                            {
-                               ArtId = int.Parse(g.Key.ArtId.ToString()),
+                               ArtId = g.Key.ArtId,
                                ArtClave = g.First().ArtClave,
                                ArtNombre = g.First().ArtNombre,
                                Conteo = g.Sum(x => x.Conteo),

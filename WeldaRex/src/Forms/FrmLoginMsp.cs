@@ -58,7 +58,7 @@ namespace WeldaRex.Forms
                 throw new ApplicationException("Debe indicar un nombre de usuario y una contraseña.");
             }
                             
-            FirebirdSql.Data.FirebirdClient.FbConnectionStringBuilder csb = new FirebirdSql.Data.FirebirdClient.FbConnectionStringBuilder();
+            FbConnectionStringBuilder csb = new FbConnectionStringBuilder();
             // Pooling is off, so the Close after the test open really ends the server connection
             // instead of leaving it in a pool.
             csb.Pooling = false;
